@@ -231,14 +231,13 @@ public class Catapult : MonoBehaviour
         {
             distance = Vector3.Distance(transform.position, targetPoint);
 
-            // Stops within 4.8 units of the gate. Translate is not scaled by time, so the ram
-            // moves moveSpeed units every physics step.
+            // Stops within 4.8 units of the gate; moveSpeed is in units per second.
             if (distance > 4.8f && currentHealth > 0)
             {
                 target = GameObject.FindWithTag("Gate");
                 targetPoint = target.transform.position;
                 firing = true;
-                transform.Translate(Vector3.forward * moveSpeed);
+                transform.Translate(Vector3.forward * Time.deltaTime * moveSpeed);
             }
             else
             {              

@@ -18,7 +18,7 @@ public class EnemySpawnerScript : MonoBehaviour {
 	public float spawnTime = 1;
 	/// <summary>
 	/// 100 acts as the idle value. A spawn is armed by setting it to 0.1, and it fires when the
-	/// countdown drops below zero.
+	/// countdown reaches zero.
 	/// </summary>
 	float delay = 100;
 	bool spawning = false;
@@ -45,7 +45,7 @@ public class EnemySpawnerScript : MonoBehaviour {
 			spawning = true;
 		}
 		
-		if (delay < 0) {
+		if (delay <= 0) {
 			Invoke("Spawn",0);
 			delay = 100;
 		}

@@ -328,7 +328,7 @@ public class HUD : MonoBehaviour {
 	/// Steps of 50 keep the pool between 50 and 800.
 	/// </summary>
 	public void UnitPointsUp () {
-		if (unitPoints < 750) {
+		if (unitPoints < 800) {
 			unitPoints += 50;
 			UpdateUI ();
 		}

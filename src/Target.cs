@@ -18,6 +18,8 @@ public class Target : MonoBehaviour {
 		hud = GameObject.Find("Main Camera");
 		hudScript = hud.GetComponent<HUD>();
 		r = GetComponentInChildren<Renderer>();
+		// The marker leaves the machine, so it stands where it is placed while the machine turns.
+		transform.parent = null;
 	}
 	
 	// Update is called once per frame

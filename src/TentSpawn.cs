@@ -36,7 +36,7 @@ public class TentSpawn : MonoBehaviour {
 			
 		}
 		// 100 acts as an idle value; the delay counts down only while spawning.
-		if (delay < 0 )
+		if (delay <= 0 )
 		{
 
 			Invoke ("Spawn", 0);
