@@ -206,7 +206,7 @@ public static class Scenes
         Box(gate, new Vector3(2, 8, 20), false, 4);
         Make("Gate Door", Vector3.zero, gate).AddComponent<Animator>();
 
-        var ram = Make("Battering Ram", new Vector3(-20, 0, 0), null, "BlueTeam");
+        var ram = Make("Battering Ram", new Vector3(-25, 0, 0), null, "BlueTeam");
         ram.transform.rotation = Quaternion.Euler(0, 90, 0);
         var ramScript = ram.AddComponent<Catapult>();
         ramScript.batteringRam = true;
@@ -284,7 +284,7 @@ public static class Scenes
         Box(g, new Vector3(8, 2, 4), true, 1);
         Look(g);
         g.AddComponent<UnitMap>();
-        g.AddComponent<CameraFacingBillboard>();
+        Make(name + " Sign", new Vector3(0, 3, 0), g).AddComponent<CameraFacingBillboard>();
         if (tag != "Group")
         {
             Body(g, 1, 1, false);

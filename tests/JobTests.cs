@@ -113,6 +113,7 @@ public class JobTests
         Assert.All(All<Knight>(), k => Assert.Null(k.transform.parent));
         var control = GameObject.Find("Main Camera").GetComponent<CameraControl>();
         Assert.Equal(GameObject.Find("Battering Ram"), control.cameraTarget);
+        Assert.Equal(new Vector3(-10, 10, 10), control.transform.position - control.cameraTarget.transform.position);
         Assert.Equal(hud.battleMusic, GameObject.Find("Main Camera").GetComponent<AudioSource>().played.Last());
     }
 
@@ -168,7 +169,7 @@ public class JobTests
     {
         var hud = Level("Siege");
         var ram = GameObject.Find("Battering Ram").GetComponent<Catapult>();
-        Do("press Main Camera: SpawnGroup attack", "wait 6");
+        Do("press Main Camera: SpawnGroup attack", "wait 7");
         Assert.True(Vector3.Distance(ram.transform.position, GameObject.Find("Gate").transform.position) <= 4.8f);
         Vector3 stop = ram.transform.position;
         Do("wait 40");
@@ -227,7 +228,7 @@ public class JobTests
         Assert.Equal(0, hud.unitPoints);
         Assert.False(hud.tip5.activeSelf);
         Assert.True(hud.tip6.activeSelf);
-        var marker = Find("Knights Marker");
+        var marker = Find("Knights Marker Sign");
         Assert.True(Vector3.Distance(marker.transform.forward, -camera.transform.forward) < 0.01f);
 
         Do("scroll 0.5", "wait 0.1");
@@ -263,8 +264,6 @@ public class JobTests
     public void CleanUpPiecesRemoveWhatTheyAreGiven()
     {
         var hud = Level("Siege");
-        var shown = Find("Hint");
-        Assert.Null(shown);
         var arrow = Spawn("Arrow", new Vector3(0, 50, 0));
         var blood = Spawn("Blood", Vector3.zero);
         var off = new GameObject("Off");
@@ -279,7 +278,10 @@ public class JobTests
         Place("catapult", -6, -24);
         var target = Find("Target");
         var deactivate = target.GetComponent<DeactivateScript>();
-        Do("press Main Camera: SpawnGroup attack", "wait 0.1", "press Target: Activate false", "wait 0.1");
+        target.SetActive(true);
+        Do("press Main Camera: SpawnGroup attack", "wait 0.1");
+        Assert.False(target.activeSelf);
+        Do("press Target: Activate false", "wait 0.1");
         Assert.True(target.activeSelf);
         Do("press Target: Activate true", "wait 0.1");
         Assert.False(target.activeSelf || deactivate.on);
