@@ -164,9 +164,15 @@ public static class Scenes
         GameObject redKnight = Soldier("Knight", "RedTeam", null, Vector3.zero), redArcher = Soldier("Archer", "RedTeam", null, Vector3.zero), redHorse = Soldier("Horseman", "RedTeam", null, Vector3.zero);
         var placed = new AudioClip("Unit Place");
 
-        hud.knights5x2 = Ghost<GroupControl>("Knights Ghost", 10, c => { c.influenceAmount = 100; c.group = Marker("Knights Marker", free ? "BlueGroup" : "Group"); c.unitPlace = placed; }, p => Place<UnitPlace>(p, knight));
-        hud.archers5x2 = Ghost<GroupControl>("Archers Ghost", 10, c => { c.influenceAmount = 100; c.group = Marker("Archers Marker", free ? "BlueGroup" : "Group"); c.unitPlace = placed; }, p => Place<UnitPlace>(p, archer));
-        hud.horses5x1 = Ghost<GroupControl>("Horsemen Ghost", 5, c => { c.influenceAmount = 100; c.group = Marker("Horsemen Marker", free ? "BlueGroup" : "Group"); c.unitPlace = placed; }, p => Place<UnitPlace>(p, horse));
+        // A blue ghost: a group of units, or a machine that costs machine points.
+        GameObject Blue(string name, int count, GameObject unit, float machineCost) => Ghost<GroupControl>(name + " Ghost", count, c =>
+        {
+            (c.machine, c.machineAmount, c.influenceAmount, c.unitPlace) = (machineCost > 0, machineCost, machineCost > 0 ? 0 : 100, placed);
+            c.group = Marker(name + " Marker", free ? "BlueGroup" : "Group");
+        }, p => Place<UnitPlace>(p, unit));
+        hud.knights5x2 = Blue("Knights", 10, knight, 0);
+        hud.archers5x2 = Blue("Archers", 10, archer, 0);
+        hud.horses5x1 = Blue("Horsemen", 5, horse, 0);
 
         if (free)
         {
@@ -189,12 +195,10 @@ public static class Scenes
         var range = Prefab("Range", "Range");
         Box(range, new Vector3(240, 6, 240), true);
         Look(range);
-        hud.catapult = Ghost<GroupControl>("Catapult Ghost", 1, c => { c.machine = true; c.machineAmount = 10; c.group = Marker("Catapult Marker", "Group"); c.unitPlace = placed; },
-            p => Place<UnitPlace>(p, Machine("Catapult", c => c.catapult = true, 5, explosion, range)));
-        hud.trebuchet = Ghost<GroupControl>("Trebuchet Ghost", 1, c => { c.machine = true; c.machineAmount = 10; c.group = Marker("Trebuchet Marker", "Group"); c.unitPlace = placed; },
-            p => Place<UnitPlace>(p, Machine("Trebuchet", c => c.trebuchet = true, 2.5f, explosion, range)));
-        hud.ballista = Ghost<GroupControl>("Ballista Ghost", 1, c => { c.machine = true; c.machineAmount = 10; c.group = Marker("Ballista Marker", "Group"); c.unitPlace = placed; },
-            p => Place<UnitPlace>(p, Machine("Ballista", c => c.ballista = true, 175, explosion, range)));
+        // Each rock's mass is the one with which Catapult.Launch's forces bring the shot down on its target.
+        hud.catapult = Blue("Catapult", 1, Machine("Catapult", c => c.catapult = true, 5, explosion, range), 10);
+        hud.trebuchet = Blue("Trebuchet", 1, Machine("Trebuchet", c => c.trebuchet = true, 2.5f, explosion, range), 10);
+        hud.ballista = Blue("Ballista", 1, Machine("Ballista", c => c.ballista = true, 175, explosion, range), 10);
 
         Zone("UnitMap", new Vector3(0, 0, -10), new Vector3(24, 2, 12));
         Zone("MachineMap", new Vector3(-6, 0, -24), new Vector3(12, 2, 8));
