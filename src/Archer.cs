@@ -9,7 +9,6 @@ public class Archer : MonoBehaviour
 {
 
     public float currentHealth = 60;
-    public float maxHealth = 60;
     public float damping = 6;
     public float range = 20;
     public float reloadTime = 2;
