@@ -33,9 +33,8 @@ public static class Program
         int button = w.Length > 1 && int.TryParse(w[1], out int b) ? b : 0;
         switch (w[0])
         {
-            case "wait":
-                for (int n = (int)Math.Round(F(1) / Time.deltaTime); n > 0 && !Engine.quit; n--) Engine.Frame();
-                break;
+            case "wait": Frames(F(1), () => { }); break;
+            case "axis": Frames(F(3), () => Input.SetAxis(w[1], F(2))); break;
             case "mouse": Input.mousePosition = new Vector3(F(1), F(2), 0); break;
             case "aim": Input.mousePosition = Camera.main.WorldToScreenPoint(new Vector3(F(1), 0, F(2))); break;
             case "click": Input.PressMouse(button); Engine.Frame(); Input.ReleaseMouse(button); break;
@@ -44,13 +43,25 @@ public static class Program
             case "key": Input.PressKey(w[1]); Engine.Frame(); break;
             case "scroll": Input.SetAxis("Mouse ScrollWheel", F(1)); Engine.Frame(); break;
             case "press": Press(body.Substring(5)); break;
+            case "move": Move(body.Substring(4)); break;
             case "show": Show(); break;
             default: Console.WriteLine("unknown command: " + line); break;
         }
     }
 
-    /// <summary>The object of that name in the level, even when inactive (prefabs left out).</summary>
-    public static GameObject Find(string name) => Engine.objects.FirstOrDefault(g => g.name == name && Root(g).name != "Prefabs");
+    /// <summary>Runs frames for that many seconds, doing what the player holds before each.</summary>
+    static void Frames(float seconds, Action held)
+    {
+        for (int n = (int)Math.Round(seconds / Time.deltaTime); n > 0 && !Engine.quit; n--) { held(); Engine.Frame(); }
+    }
+
+    /// <summary>The object of that name in the level, even when inactive (prefabs left out); "PARENT/NAME" also names its parent.</summary>
+    public static GameObject Find(string name)
+    {
+        string[] path = name.Split('/');
+        return Engine.objects.FirstOrDefault(g => g.name == path[^1] && Root(g).name != "Prefabs"
+            && (path.Length == 1 || g.transform.parent?.gameObject.name == path[0]));
+    }
 
     static GameObject Root(GameObject g) => g.transform.parent == null ? g : Root(g.transform.parent.gameObject);
 
@@ -64,6 +75,16 @@ public static class Program
         var script = g?.GetComponentsInChildren<MonoBehaviour>().FirstOrDefault(b => b.gameObject == g && b.GetType().GetMethod(call[0]) != null);
         if (script == null) { Console.WriteLine("nothing to press: " + spec.Trim()); return; }
         Engine.Frame(() => script.GetType().GetMethod(call[0]).Invoke(script, args));
+    }
+
+    /// <summary>A drag: "OBJECT: X Z" puts that object on the ground point X, 0, Z.</summary>
+    static void Move(string spec)
+    {
+        int colon = spec.IndexOf(':');
+        float[] at = spec.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+        var g = Find(spec.Substring(0, colon).Trim());
+        if (g == null) { Console.WriteLine("nothing to move: " + spec.Trim()); return; }
+        g.transform.position = new Vector3(at[0], 0, at[1]);
     }
 
     /// <summary>Prints what the player sees.</summary>
@@ -83,7 +104,7 @@ public static class Program
             }
             if (g.GetComponent<Catapult>() is Catapult c)
                 Console.WriteLine($"  {g.name}: health {c.currentHealth}" + (c.batteringRam ? $", gate {c.gateHealth}" : ""));
-            if (g.GetComponent<SiegeTower>() is SiegeTower s) Console.WriteLine($"  {g.name}: health {s.currentHealth}");
+            if (g.GetComponent<SiegeTower>() is SiegeTower s) Console.WriteLine($"  {g.name} at {g.transform.position}: health {s.currentHealth}");
         }
         Console.WriteLine("  camera at " + Camera.main?.transform.position);
     }

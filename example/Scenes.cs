@@ -219,25 +219,36 @@ public static class Scenes
         ramScript.moveSpeed = 10;
         Make("Ram Model", Vector3.zero, ram).AddComponent<Animator>();
 
-        var tower = Make("SiegeTower", new Vector3(160, 0, -30));
+        // The first tower reaches its wall well before the ram can break the gate, the second only
+        // after: a machine's rock on the first tower's path decides the siege.
+        var tower = Tower(new Vector3(100, 0, -30), "Wall", 2);
+        var tower2 = Tower(new Vector3(100, 0, 30), "Wall 2", 0.8f);
+
+        Bar("Ram Health", ram, b => { });
+        Bar("Gate Health", ram, b => b.gate = true);
+        Bar("Tower Health", tower, b => b.siegeTower = true);
+        Bar("Tower 2 Health", tower2, b => b.siegeTower = true);
+
+        var tent = Make("Blue Tent", new Vector3(-10, 0, -30)).AddComponent<TentSpawn>();
+        (tent.archers, tent.knights, tent.horseman, tent.spawnBelow, tent.spawnTime) = (archer, knight, horse, 15, 2);
+        var spawner = Make("Red Spawner", new Vector3(150, 0, 20)).AddComponent<EnemySpawnerScript>();
+        (spawner.archers, spawner.knights, spawner.horseman, spawner.spawnBelow, spawner.spawnTime) = (redArcher, redKnight, redHorse, 10, 3);
+    }
+
+    /// <summary>A tower (named as Rock matches it) rolling toward a wall of its own at x = 40.</summary>
+    static GameObject Tower(Vector3 at, string wall, float moveSpeed)
+    {
+        var tower = Make("SiegeTower", at);
         var towerScript = tower.AddComponent<SiegeTower>();
         Box(tower, new Vector3(4, 10, 4), false, 5);
-        towerScript.target = Make("Wall", new Vector3(40, 0, -30));
+        (towerScript.target, towerScript.moveSpeed) = (Make(wall, new Vector3(40, 0, at.z)), moveSpeed);
         Make("Tower Model", Vector3.zero, tower).AddComponent<Animator>();
         Body(Make("Tower Top", new Vector3(0, 8, 0), tower), 1, 0, true);
         towerScript.flames = Make("Flames", new Vector3(0, 3, 0), tower);
         towerScript.flames2 = Make("Flames 2", new Vector3(0, 6, 0), tower);
         towerScript.flames3 = Make("Flames 3", new Vector3(0, 9, 0), tower);
         foreach (var f in new[] { towerScript.flames, towerScript.flames2, towerScript.flames3 }) f.SetActive(false);
-
-        Bar("Ram Health", ram, b => { });
-        Bar("Gate Health", ram, b => b.gate = true);
-        Bar("Tower Health", tower, b => b.siegeTower = true);
-
-        var tent = Make("Blue Tent", new Vector3(-10, 0, -30)).AddComponent<TentSpawn>();
-        (tent.archers, tent.knights, tent.horseman, tent.spawnBelow, tent.spawnTime) = (archer, knight, horse, 15, 2);
-        var spawner = Make("Red Spawner", new Vector3(150, 0, 20)).AddComponent<EnemySpawnerScript>();
-        (spawner.archers, spawner.knights, spawner.horseman, spawner.spawnBelow, spawner.spawnTime) = (redArcher, redKnight, redHorse, 10, 3);
+        return tower;
     }
 
     static void Bar(string name, GameObject machine, Action<HealthBar> set)

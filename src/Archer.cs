@@ -219,6 +219,27 @@ public class Archer : MonoBehaviour
         }
     }
 
+    void OnCollisionEnter(Collision col)
+    {
+        if (col.gameObject.tag == "Arrow")
+        {
+            // As for the knight, 195 to 204 damage: one arrow kills.
+            currentHealth -= Random.Range(195, 205);
+            Instantiate(blood, transform.position, transform.rotation);
+            if (moveToWayPoint)
+            {
+                moveToWayPoint = false;
+                mytarget = null;
+                Invoke("FindClosestPlayer", 0f);
+            }
+        }
+        if (col.gameObject.tag == "Rock")
+        {
+            currentHealth = 0;
+            Instantiate(blood, transform.position, transform.rotation);
+        }
+    }
+
     void OnTriggerEnter(Collider col)
     {
         if (col.gameObject.tag == "Rock")

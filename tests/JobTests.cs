@@ -123,6 +123,7 @@ public class JobTests
         var hud = Level("Siege");
         GameObject.Find("Blue Tent").SetActive(false);
         GameObject.Find("Red Spawner").SetActive(false);
+        foreach (var tower in All<SiegeTower>()) tower.gameObject.SetActive(false);
         Place("knight", 0, -10);
         var red = Spawn("Red Knight", new Vector3(100, 0, 0));
         Do("press Main Camera: SpawnGroup attack", "wait 1");
@@ -169,10 +170,12 @@ public class JobTests
     {
         var hud = Level("Siege");
         var ram = GameObject.Find("Battering Ram").GetComponent<Catapult>();
-        Do("press Main Camera: SpawnGroup attack", "wait 7");
+        Place("catapult", -6, -24);
+        Do("press Main Camera: SpawnGroup attack", "wait 0.1", "press Target: Activate false", "aim 60 -30", "wait 0.2", "click", "wait 7");
         Assert.True(Vector3.Distance(ram.transform.position, GameObject.Find("Gate").transform.position) <= 4.8f);
         Vector3 stop = ram.transform.position;
         Do("wait 40");
+        Assert.Equal(1, hud.siegeTowerNumber);
         Assert.Equal(stop, ram.transform.position);
         Assert.Equal(-1, ram.gateHealth);
         Assert.True(Find("Gate Door").GetComponent<Animator>().GetBool("Open"));
@@ -187,15 +190,16 @@ public class JobTests
     {
         var hud = Level("Siege");
         var tower = GameObject.Find("SiegeTower");
-        tower.transform.position = new Vector3(50, 0, -30);
-        Do("press Main Camera: SpawnGroup attack", "wait 5");
+        Do("press Main Camera: SpawnGroup attack", "wait 25");
+        Assert.False(hud.gameOver.activeSelf);
+        Do("wait 3");
         Assert.True(tower.transform.position.x < 45.6f);
         Assert.True(tower.GetComponentInChildren<Animator>().GetBool("Launch"));
         Assert.True(hud.gameOver.activeSelf);
         Do("wait 5.5");
         Assert.Equal("Siege", Application.loadedLevelName);
         Assert.False(Play.Hud.battle);
-        Assert.True(GameObject.Find("SiegeTower").transform.position.x > 150);
+        Assert.Equal(100, GameObject.Find("SiegeTower").transform.position.x);
     }
 
     [Fact]
@@ -236,9 +240,8 @@ public class JobTests
         Do("wait 1");
         Assert.Equal(5, hud.hSliderValue, 1);
         Vector3 before = camera.transform.position;
-        Input.SetAxis("Horizontal", 1);
-        Engine.Frame();
-        Assert.True(Vector3.Distance(before, camera.transform.position) > 0.3f);
+        Do("axis Horizontal 1 1");
+        Assert.True(Vector3.Distance(before, camera.transform.position) > 19);
         Do("wait 0.1");
         Vector3 look = camera.transform.position + new Vector3(5, -5, -5);
         Assert.True(Vector3.Distance(look, Find("DOV").transform.position) < 0.01f);

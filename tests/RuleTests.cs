@@ -52,11 +52,12 @@ public class RuleTests
         Place("knight", 20, 0);
         Do("press Main Camera: SpawnGroup archer", "wait 0.1", "click 1", "wait 0.1");
         var ghost = Find("Red Knights Ghost").GetComponent<EnemyGroupControl>();
-        Find("Destroyor").transform.position = ghost.transform.position;
-        Do("wait 0.1");
+        Do("move Destroyor: 20 0", "wait 0.1");
         Assert.True(ghost.active && hud.movingGroup);
-        Find("Deleater").transform.position = ghost.transform.position;
-        Do("wait 0.1");
+        Do("aim 20 9", "wait 0.2", "click", "wait 0.3");
+        Assert.Equal(new Vector3(21, 0, 9), ghost.transform.position);
+        Assert.False(ghost.active || hud.movingGroup);
+        Do("move Deleater: 20 9", "wait 0.1");
         Assert.True(ghost == null);
         Assert.Equal(300, hud.unitPoints);
         Assert.Empty(Teams.redTeam);
@@ -119,14 +120,16 @@ public class RuleTests
         var knight = Spawn("Red Knight", new Vector3(0, 0, -40));
         var rider = Spawn("Red Horseman", new Vector3(10, 0, -40));
         var struck = Spawn("Red Knight", new Vector3(20, 0, -40));
+        var archer = Spawn("Red Archer", new Vector3(30, 0, -40));
         var marcher = Spawn("Red Knight", new Vector3(90, 0, 0));
         Do("wait 0.1");
         Assert.Equal("Battering Ram", marcher.GetComponent<Knight>().mytarget.name);
         Spawn("Arrow", new Vector3(0, 1, -40));
         Spawn("Arrow", new Vector3(10, 1, -40));
         Spawn("Catapult Rock", new Vector3(20, 1, -40));
+        Spawn("Arrow", new Vector3(30, 1, -40));
         Do("wait 0.1");
-        Assert.True(knight == null && rider == null && struck == null);
+        Assert.True(knight == null && rider == null && struck == null && archer == null);
 
         var tower = GameObject.Find("SiegeTower").GetComponent<SiegeTower>();
         Spawn("Arrow", tower.transform.position + new Vector3(0, 5, 0));
@@ -134,8 +137,24 @@ public class RuleTests
         Assert.InRange(tower.currentHealth, 4760, 4820);
         Spawn("Catapult Rock", tower.transform.position + new Vector3(0, 5, 0));
         Do("wait 0.1");
+        Assert.Equal(1, hud.siegeTowerNumber);
+        Assert.False(hud.youWin.activeSelf);
+    }
+
+    [Fact]
+    public void TwoMachinesAimedOnTheTowersPathsWinBeforeTheGateFalls()
+    {
+        var hud = Level("Siege");
+        Place("catapult", -6, -27);
+        Place("trebuchet", -6, -21);
+        Do("press Main Camera: SpawnGroup attack", "wait 0.1");
+        Do("press Catapult/Target: Activate false", "aim 60 -30", "wait 0.2", "click");
+        Do("press Trebuchet/Target: Activate false", "aim 80 30", "wait 0.2", "click", "wait 0.1");
+        Assert.All(All<Catapult>(), c => Assert.True(c.firing));
+        Do("wait 25");
         Assert.Equal(0, hud.siegeTowerNumber);
         Assert.True(hud.youWin.activeSelf);
+        Assert.True(GameObject.Find("Battering Ram").GetComponent<Catapult>().gateHealth > 0);
     }
 
     [Fact]
