@@ -43,7 +43,7 @@ public static class Program
             case "key": Input.PressKey(w[1]); Engine.Frame(); break;
             case "scroll": Input.SetAxis("Mouse ScrollWheel", F(1)); Engine.Frame(); break;
             case "press": Press(body.Substring(5)); break;
-            case "move": Move(body.Substring(4)); break;
+            case "move": Move(body.Substring(4, body.IndexOf(':') - 4).Trim(), new Vector3(F(w.Length - 2), 0, F(w.Length - 1))); break;
             case "show": Show(); break;
             default: Console.WriteLine("unknown command: " + line); break;
         }
@@ -77,14 +77,12 @@ public static class Program
         Engine.Frame(() => script.GetType().GetMethod(call[0]).Invoke(script, args));
     }
 
-    /// <summary>A drag: "OBJECT: X Z" puts that object on the ground point X, 0, Z.</summary>
-    static void Move(string spec)
+    /// <summary>A drag: puts the named object on a ground point.</summary>
+    static void Move(string name, Vector3 at)
     {
-        int colon = spec.IndexOf(':');
-        float[] at = spec.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
-        var g = Find(spec.Substring(0, colon).Trim());
-        if (g == null) { Console.WriteLine("nothing to move: " + spec.Trim()); return; }
-        g.transform.position = new Vector3(at[0], 0, at[1]);
+        var g = Find(name);
+        if (g == null) Console.WriteLine("nothing to move: " + name);
+        else g.transform.position = at;
     }
 
     /// <summary>Prints what the player sees.</summary>
