@@ -182,6 +182,7 @@ public class Catapult : MonoBehaviour
                     // degrees per second.
                     rotation.x = 0;
                     rotation.z = 0;
+                    rotation.Normalize();
                     transform.rotation = Quaternion.RotateTowards(transform.rotation, rotation, Time.deltaTime * damping);
 
                     //set time

@@ -85,8 +85,8 @@ public class EnemyGroupControl : MonoBehaviour {
 				}
 				
 				
-				// The first valid click pays and spawns the group. Later clicks drop a moved ghost
-				// and free movingGroup after 0.2 s.
+				// The first valid click pays and spawns the group. Later clicks drop a moved ghost.
+				// Either way movingGroup is freed after 0.2 s.
 				if (Input.GetMouseButtonDown (0) && blueCorrect) {
 					if (create) {
 						hudScript.unitPoints -= influenceAmount;
@@ -95,6 +95,7 @@ public class EnemyGroupControl : MonoBehaviour {
 						audio.PlayOneShot(unitPlace, 1.0f);
 						create = false;
 						active = false;
+						Invoke ("MovableAgain", 0.2f);
 					} 
 					else {
 						Invoke ("MovableAgain", 0.2f);
@@ -178,12 +179,12 @@ public class EnemyGroupControl : MonoBehaviour {
 	
 	void OnTriggerExit(Collider col) {
 		if (!machine && col.gameObject.tag == "RedUnitMap") {
-			blueCorrect = false;
+			blueCorrect = counter > 1;
 			counter--;
 		}
 		
 		if (machine && col.gameObject.tag == "MachineMap") {
-			blueCorrect = false;
+			blueCorrect = counter > 1;
 			counter--;
 		}
 		

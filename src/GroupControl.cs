@@ -83,8 +83,8 @@ public class GroupControl : MonoBehaviour {
 				}
 				
 				
-				// The first click pays and instantiates the group. A re-placed ghost frees
-				// movingGroup after 0.2 s so the same click does not pick it up again.
+				// The first click pays and instantiates the group. A placed or re-placed ghost
+				// frees movingGroup after 0.2 s so the same click does not pick it up again.
 				if (Input.GetMouseButtonDown (0) && blueCorrect) {
 					if (create) {
 						hudScript.unitPoints -= influenceAmount;
@@ -93,6 +93,7 @@ public class GroupControl : MonoBehaviour {
 						audio.PlayOneShot(unitPlace, 1.0f);
 						create = false;
 						active = false;
+						Invoke ("MovableAgain", 0.2f);
 					} 
 					else {
 						Invoke ("MovableAgain", 0.2f);
@@ -176,12 +177,12 @@ public class GroupControl : MonoBehaviour {
 	
 	void OnTriggerExit(Collider col) {
 		if (!machine && col.gameObject.tag == "UnitMap") {
-			blueCorrect = false;
+			blueCorrect = counter > 1;
 			counter--;
 		}
 		
 		if (machine && col.gameObject.tag == "MachineMap") {
-			blueCorrect = false;
+			blueCorrect = counter > 1;
 			counter--;
 		}
 		

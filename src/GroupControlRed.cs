@@ -19,6 +19,7 @@ public class GroupControlRed : MonoBehaviour {
 	int counter;
 	public GameObject hud;
 	public GameObject group;
+	GameObject SpawnedActor;
 	public bool active = true;
 	float offset = 1;
 	public float gridSize = 2;
@@ -77,12 +78,13 @@ public class GroupControlRed : MonoBehaviour {
 				
 				// The button flag is cleared by HUD.SpawnGroup when another group is spawned, so a
 				// new selection cancels this ghost. Points are refunded only for a ghost that was
-				// already placed.
+				// already placed, and its group goes with it.
 				if (Input.GetMouseButtonDown (1) || !hudScript.button) {
 					if (!create) {
 						hudScript.unitPoints += influenceAmount;
 						hudScript.machinePoints += machineAmount;
 						hudScript.UpdateUI ();
+						Destroy (SpawnedActor);
 					}
 					Destroy (gameObject);
 					hudScript.movingGroup = false;
@@ -90,16 +92,17 @@ public class GroupControlRed : MonoBehaviour {
 				
 				
 				// On first placement this deducts points and spawns the real group. Later clicks
-				// only put a moved ghost down again, and movingGroup is released after a short
-				// delay so the same click cannot pick it up again.
+				// only put a moved ghost down again. Either way movingGroup is released after a
+				// short delay so the same click cannot pick it up again.
 				if (Input.GetMouseButtonDown (0) && blueCorrect) {
 					if (create) {
 						hudScript.unitPoints -= influenceAmount;
 						hudScript.UpdateUI ();
-						GameObject SpawnedActor = Instantiate (group, transform.position, transform.rotation) as GameObject;
+						SpawnedActor = Instantiate (group, transform.position, transform.rotation) as GameObject;
 						audio.PlayOneShot(unitPlace, 1.0f);
 						create = false;
 						active = false;
+						Invoke ("MovableAgain", 0.2f);
 					} 
 					else {
 						Invoke ("MovableAgain", 0.2f);
@@ -177,6 +180,7 @@ public class GroupControlRed : MonoBehaviour {
 				hudScript.unitPoints += influenceAmount;
 				hudScript.machinePoints += machineAmount;
 				hudScript.UpdateUI ();
+				Destroy (SpawnedActor);
 			}
 			Destroy (gameObject);
 			hudScript.movingGroup = false;
@@ -185,12 +189,12 @@ public class GroupControlRed : MonoBehaviour {
 	
 	void OnTriggerExit(Collider col) {
 		if (!machine && col.gameObject.tag == "BlueUnitMap") {
-			blueCorrect = false;
+			blueCorrect = counter > 1;
 			counter--;
 		}
 		
 		if (machine && col.gameObject.tag == "RedMachineMap") {
-			blueCorrect = false;
+			blueCorrect = counter > 1;
 			counter--;
 		}
 		

@@ -166,7 +166,7 @@ public class Knight : MonoBehaviour
 
                     if (mytarget.GetComponent<Knight>() != null)
                     {
-                        if (knightScript == null)
+                        if (knightScript == null || knightScript.gameObject != mytarget)
                         {
                             knightScript = mytarget.GetComponent<Knight>();
                         }
@@ -180,7 +180,7 @@ public class Knight : MonoBehaviour
 
                     if (mytarget.GetComponent<Archer>() != null)
                     {
-                        if (archerScript == null)
+                        if (archerScript == null || archerScript.gameObject != mytarget)
                         {
                             archerScript = mytarget.GetComponent<Archer>();
                         }
@@ -193,7 +193,7 @@ public class Knight : MonoBehaviour
                     }
                     if (mytarget.GetComponent<HorseMan>() != null)
                     {
-                        if (horseScript == null)
+                        if (horseScript == null || horseScript.gameObject != mytarget)
                         {
                             horseScript = mytarget.GetComponent<HorseMan>();
                         }
@@ -223,7 +223,7 @@ public class Knight : MonoBehaviour
                 {
                     if (mytarget.GetComponent<Catapult>() != null)
                     {
-                        if (catapultScript == null)
+                        if (catapultScript == null || catapultScript.gameObject != mytarget)
                         {
                             catapultScript = mytarget.GetComponent<Catapult>();
                         }

@@ -109,14 +109,13 @@ public class SiegeTower : MonoBehaviour {
 				currentHealth = -20000;
 			}
 			
-			// Both thresholds exceed maxHealth 5000, so all flames switch on in the first battle
-			// step.
-			if (currentHealth < 100000 && flames.activeSelf == false)
+			// The first flames show once the tower is damaged, the others below half health.
+			if (currentHealth < maxHealth && flames.activeSelf == false)
 			{
 				
 				flames.SetActive(true);
 			}
-			if (currentHealth < 50000 && flames2.activeSelf == false)
+			if (currentHealth < maxHealth / 2 && flames2.activeSelf == false)
 			{
 				flames2.SetActive(true);
 				flames3.SetActive(true);

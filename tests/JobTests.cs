@@ -145,6 +145,7 @@ public class JobTests
         Place("catapult", -6, -24);
         Do("press Main Camera: SpawnGroup attack", "wait 0.1");
         var catapult = All<Catapult>().Single(c => !c.batteringRam);
+        catapult.transform.position += Vector3.up;    // standing above its target's ground
         Assert.True(catapult.hintBox.activeSelf);
         Assert.Equal(1, Count("Range"));
         Do("press Target: Activate false", "aim 60 -20", "wait 0.2", "click", "wait 0.1");

@@ -50,7 +50,8 @@ public class RuleTests
         Assert.Equal(300, hud.unitPoints);
 
         Place("knight", 20, 0);
-        Do("press Main Camera: SpawnGroup archer", "wait 0.1", "click 1", "wait 0.1");
+        Do("wait 0.2");
+        Assert.False(hud.movingGroup);
         var ghost = Find("Red Knights Ghost").GetComponent<EnemyGroupControl>();
         Do("move Destroyor: 20 0", "wait 0.1");
         Assert.True(ghost.active && hud.movingGroup);
@@ -62,6 +63,19 @@ public class RuleTests
         Assert.Equal(300, hud.unitPoints);
         Assert.Empty(Teams.redTeam);
         Assert.Equal(0, hud.redTeamInfluence);
+
+        // A group just placed, by any ghost script, can be picked up at once; the riders that
+        // the red horsemen's group carries go with its refund.
+        Place("horse", 20, 24);
+        Do("wait 0.2", "move Destroyor: 20 24", "wait 0.1");
+        Assert.True(Find("Red Horsemen Ghost").GetComponent<GroupControlRed>().active);
+        Do("click 1", "wait 0.1");
+        Assert.Equal(300, hud.unitPoints);
+        Assert.Empty(Teams.redTeam);
+        Do("press Main Camera: SpawnGroup finish", "wait 2");
+        Place("knight", -20, 0);
+        Do("wait 0.2", "move Destroyor: -20 0", "wait 0.1");
+        Assert.True(Find("Knights Ghost").GetComponent<GroupControl>().active);
     }
 
     [Fact]
@@ -139,6 +153,29 @@ public class RuleTests
         Do("wait 0.1");
         Assert.Equal(1, hud.siegeTowerNumber);
         Assert.False(hud.youWin.activeSelf);
+    }
+
+    [Fact]
+    public void AFightingKnightStrikesTheEnemyItLastFound()
+    {
+        Level("Siege");
+        GameObject.Find("Blue Tent").SetActive(false);
+        GameObject.Find("Red Spawner").SetActive(false);
+        foreach (var tower in All<SiegeTower>()) tower.gameObject.SetActive(false);
+        Do("press Main Camera: SpawnGroup attack", "wait 0.1");
+        var knight = Spawn("Knight", new Vector3(0, 0, -40)).GetComponent<Knight>();
+        var first = Spawn("Red Knight", new Vector3(3, 0, -40)).GetComponent<Knight>();
+        first.GetComponent<Rigidbody>().isKinematic = true;
+        foreach (var k in new[] { knight, first }) (k.moveToWayPoint, k.currentHealth) = (false, 100000);
+        Do("wait 3");
+        Assert.True(knight.fight && knight.mytarget == first.gameObject);
+        first.transform.position = new Vector3(30, 0, -40);
+        var second = Spawn("Red Knight", knight.transform.position);
+        Do("wait 3");    // the search every 5 s has found the nearer second knight
+        Assert.True(second == null || second.GetComponent<Knight>().currentHealth < 100);
+        float left = first.currentHealth;
+        Do("wait 2");
+        Assert.Equal(left, first.currentHealth);
     }
 
     [Fact]

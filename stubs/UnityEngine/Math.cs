@@ -67,6 +67,8 @@ namespace UnityEngine
             return m < 1e-6f ? identity : new Quaternion(x / m, y / m, z / m, w / m);
         }
 
+        public void Normalize() => this = Normalized();
+
         internal static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
         static Quaternion Axis(Vector3 axis, float degrees)
